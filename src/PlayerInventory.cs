@@ -7,7 +7,10 @@ public class PlayerInventory : InventoryGrid
 
     public void AddGold(int num)
     {
-        SpawnItem(goldPrefab);
+        for (int i = 0; i < num; i++)
+        {
+            SpawnItem(goldPrefab);
+        }
     }
 
     public int GetGoldAmount()
@@ -18,5 +21,10 @@ public class PlayerInventory : InventoryGrid
 
     public void RemoveGold(int num)
     {
+        var gold = currentItems.FindAll(I => I.name == "Gold");
+        for (int i = 0; i < num && i < gold.Count; i++)
+        {
+            gold[i].DestroyItem();
+        }
     }
 }

@@ -520,9 +520,9 @@ public class TurnController : MonoBehaviour
                     damageDealt -= target.armorLevel;
                     if(target.armorLevel > target.armorDurability)
                     {
-                        target.armorLevel = 0;
                         DisplayText($"Your attack breaks the {target.EnemyName}'s armor!");
                         damageDealt += target.armorLevel - target.armorDurability;
+                        target.armorLevel = 0;
                     }
                     else
                     {

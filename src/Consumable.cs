@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Consumable : Item
+{
+    [SerializeField] public ConsumableType ConsumableType;
+    [SerializeField] public int StatValue;
+}

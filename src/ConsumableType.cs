@@ -1,0 +1,1 @@
+public enum ConsumableType { None, Potion_Health }

@@ -1,0 +1,1 @@
+public enum DungeonSectionType { Combat, Exploration }

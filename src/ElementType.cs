@@ -1,0 +1,1 @@
+public enum ElementType { None, Fire, Ice }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Equipment : Item
+{
+    [SerializeField] public int CurrentDurability;
+}

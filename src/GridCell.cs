@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class GridCell
+{
+    public List<InventoryItem> items = new List<InventoryItem>();
+}

@@ -1,0 +1,1 @@
+public enum UtilityItemType { Torch, Map }
