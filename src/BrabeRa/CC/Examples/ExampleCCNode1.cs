@@ -21,7 +21,7 @@ namespace BrabeRa.CC.Examples
                 Exit();
             }
 
-            yield break;
+            yield return null;
         }
     }
 }
