@@ -54,10 +54,5 @@ namespace UnityEngine
         {
             return MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
         }
-
-        public override string ToString()
-        {
-            return $"({x}, {y})";
-        }
     }
 }

@@ -48,10 +48,5 @@ namespace UnityEngine
             float distance = toTarget.magnitude;
             return distance <= maxDistanceDelta || distance == 0 ? target : current + toTarget * (maxDistanceDelta / distance);
         }
-
-        public override string ToString()
-        {
-            return $"({x}, {y}, {z})";
-        }
     }
 }
