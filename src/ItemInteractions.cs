@@ -39,7 +39,7 @@ public class ItemInteractions : MonoBehaviour
         inventoryItem = GetComponent<InventoryItem>();
     }
 
-    private void Start()
+    protected virtual void Start()
     {
         // Subscribed in Start rather than Awake so that inventoryItem, set in Awake, is already
         // assigned.

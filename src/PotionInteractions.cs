@@ -15,10 +15,9 @@ public class PotionInteractions : ItemInteractions
     private bool isPoured;
 
     // Start is called before the first frame update
-    void Start()
+    protected override void Start()
     {
-        // This Start hides the base Start, so the place and combine handlers are not subscribed
-        // for potions.
+        base.Start();
         inventoryItem.OnRotate += Pour;
         spriteRenderer = GetComponent<SpriteRenderer>();
 

@@ -131,20 +131,49 @@ public class InventoryTests : SceneTest
     }
 
     [Fact]
-    public void PotionPoursOnTheFirstRotationOnly()
+    public void PotionPoursOnTheFirstRotationOnlyAndBurnsAndCombinesLikeAnyItem()
     {
-        var bag = Grid<InventoryGrid>("Bag", 1, 1);
-        var potion = Make<Consumable>("Health Potion", bag.gameObject);
-        potion.ConsumableType = ConsumableType.Potion_Health;
-        bag.AddItem(new Vector2(0, 0), potion);
-        var renderer = potion.gameObject.AddComponent<SpriteRenderer>();
-        var pouring = potion.gameObject.AddComponent<PotionInteractions>();
+        var prefabs = Inactive("Prefabs");
+        var burn = Make<SpriteRenderer>("Burn", prefabs);
+        burn.gameObject.AddComponent<Probe>();
+        var elixir = NewItem<Item>("Elixir", prefabs);
+        var bag = Grid<InventoryGrid>("Bag", 3, 2);
+        var candle = Put<Item>(bag, "Candle", 0, 0);
+        candle.GetComponent<ItemInteractions>().isFlaming = true;
+        var herb = Put<Item>(bag, "Herb", 2, 0);
+        PotionInteractions Potion(string name, int x)
+        {
+            var potion = Make<Consumable>(name, bag.gameObject);
+            potion.ConsumableType = ConsumableType.Potion_Health;
+            bag.AddItem(new Vector2(x, 1), potion);
+            potion.gameObject.AddComponent<SpriteRenderer>();
+            var rules = potion.gameObject.AddComponent<PotionInteractions>();
+            rules.destructionAnimation = burn;
+            rules.transform.position = new Vector3(x + 5, 0, 0);
+            return rules;
+        }
+        var pouring = Potion("Health Potion", 0);
+        var oil = Potion("Oil Potion", 1);
+        var tonic = Potion("Tonic", 2);
+        oil.isFlammable = true;
+        tonic.combinations.Add(new ItemInteractions.Combination("Herb", elixir));
         pouring.pouredSprite = new Sprite();
         pouring.pourSound = new AudioClip { name = "Glug" };
         int pours = 0;
         pouring.OnPour.AddListener(() => pours++);
         Engine.Step();
 
+        oil.GetComponent<Item>().Drop(bag, new Vector2(1, 0));
+        tonic.GetComponent<Item>().Drop(bag, new Vector2(2, 0));
+        Engine.Step();
+        Assert.Equal(6f, Assert.Single(Probe.Copies).transform.position.x);
+        Assert.True(oil == null && tonic == null && herb == null);
+        Assert.Empty(bag.GetCellContents(new Vector2(1, 0)).items);
+        Assert.Equal("Elixir", Assert.Single(bag.GetCellContents(new Vector2(2, 0)).items).name);
+        Assert.Same(candle, Assert.Single(bag.GetCellContents(new Vector2(0, 0)).items));
+
+        var potion = pouring.GetComponent<Consumable>();
+        var renderer = pouring.GetComponent<SpriteRenderer>();
         potion.Rotate();
         Assert.Equal(1, pours);
         Assert.Same(pouring.pouredSprite, renderer.sprite);
