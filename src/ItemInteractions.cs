@@ -72,12 +72,13 @@ public class ItemInteractions : MonoBehaviour
             var neighbor = item.GetComponent<ItemInteractions>();
 
             // A single neighbour can trigger several of these rules in one pass; each rule is
-            // checked on its own.
+            // checked on its own until this item burns.
             if (isFlammable && neighbor.isFlaming)
             {
                 Instantiate(destructionAnimation, transform.position, Quaternion.identity);
 
                 inventoryItem.DestroyItem();
+                return;
             }
 
             if (isFlaming && neighbor.isFlammable)

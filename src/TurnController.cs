@@ -528,6 +528,10 @@ public class TurnController : MonoBehaviour
                     {
                         target.armorDurability -= target.armorLevel;
                     }
+                    if(damageDealt < 0)
+                    {
+                        damageDealt = 0;
+                    }
                 }
 
                 // A hit that would leave the enemy below 1 health kills it, and its health is not

@@ -190,9 +190,11 @@ public class DialogueTests : SceneTest
         Assert.Equal(spawnPoint.position, spawned.transform.position);
         Assert.True(spawned.activeInHierarchy);
         speaker.TriggerAnimation("bow");
-        Assert.True(body.GetBool("bow"));
+        Assert.True(spawned.GetComponent<Animator>().GetBool("bow"));
+        Assert.False(body.GetBool("bow"));
 
         var character = ScriptableObject.CreateInstance<CharacterID>();
+        Assert.Same(character, character.GetCharacterID());
         character.characterPrefab = body.gameObject;
         var spawnedCharacter = character.SpawnCharacter(spawnPoint);
         Assert.NotSame(spawned, spawnedCharacter);

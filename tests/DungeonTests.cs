@@ -131,7 +131,7 @@ public class DungeonTests : SceneTest
     }
 
     [Fact]
-    public void Exploration_TorchAndMapClearTheWayElseFallsInDarknessAndOneFightInTheLabyrinth()
+    public void Exploration_TorchAndMapClearTheWayElseFallsInDarknessAndAnArmoredFightInTheLabyrinth()
     {
         Build(0.1f);
         // Seed 6: the darkness without a torch rolls three falls in a row.
@@ -139,7 +139,8 @@ public class DungeonTests : SceneTest
         AddItem<UtilityItem>("Torch", Hero.gameObject).utilityItemType = UtilityItemType.Torch;
         AddItem<UtilityItem>("Map", Hero.gameObject).utilityItemType = UtilityItemType.Map;
         MakeWeapon("Sword", turnController.equipGrid.weaponCell, 5, ElementType.None);
-        Enemy minotaur = MakeEnemy("Minotaur", 1, 0);
+        Enemy minotaur = MakeEnemy("Minotaur", 5, 0);
+        minotaur.armorLevel = minotaur.armorDurability = 6;
         AddSection(ExplorationType.Darkness);
         AddSection(ExplorationType.Darkness);
         AddSection(ExplorationType.Labyrinth);
@@ -161,7 +162,7 @@ public class DungeonTests : SceneTest
         Assert.Contains("Your map is used up.", Text);
         Assert.Contains("didn't bring a map!", Text);
         Assert.Contains("While lost in the labyrinth, you encounter an enemy!\nSir Roderick encounters a Minotaur", Text);
-        Assert.Contains("Minotaur defeated!", Text);
+        Assert.Equal(2, Regex.Matches(Text, "Minotaur takes 5 points").Count);
         Assert.EndsWith("Minotaur defeated!\n3 gold added to inventory!\nSection complete!\nYou've finished the dungeon!", Text);
         Assert.Equal(1, turnController.dungeon.DungeonSections[3].failedExplorationCount);
         Assert.Empty(Hero.utilityItems);

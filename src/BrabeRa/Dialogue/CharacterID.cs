@@ -25,8 +25,7 @@ namespace BrabeRa.Dialogue
 
         public CharacterID GetCharacterID()
         {
-            // Returns a fresh blank instance each call, not this asset.
-            return CreateInstance<CharacterID>();
+            return this;
         }
 
         public GameObject SpawnCharacter(Transform spawnTransform)

@@ -14,6 +14,7 @@ namespace BrabeRa.Dialogue
         public SpeakerVariation currentVariation;
         [HideInInspector]
         public List<SpeakerVariation> variations = new List<SpeakerVariation>();
+        private GameObject spawnedCharacter;
 
         /// <summary>
         /// The back reference on each variation is not serialized, so it must be rebuilt here on
@@ -38,16 +39,15 @@ namespace BrabeRa.Dialogue
                 return null;
             }
 
-            return Instantiate(characterPrefab, spawnTransform.position, spawnTransform.rotation);
+            spawnedCharacter = Instantiate(characterPrefab, spawnTransform.position, spawnTransform.rotation);
+            return spawnedCharacter;
         }
 
         public void TriggerAnimation(string animation)
         {
-            if(animator == null)
+            if(animator == null && spawnedCharacter != null)
             {
-                // Searches the prefab asset, not a spawned copy, and throws if no prefab is
-                // assigned.
-                animator = characterPrefab.GetComponentInChildren<Animator>();
+                animator = spawnedCharacter.GetComponentInChildren<Animator>();
             }
             if (animator != null)
             {

@@ -31,9 +31,7 @@ namespace BrabeRa.CC.Examples
         /// </summary>
         protected override IEnumerator StateUpdate()
         {
-            // The step uses fixedDeltaTime but runs once per coroutine frame, so the speed per
-            // second depends on the frame rate.
-            rb.MovePosition(Vector3.MoveTowards(transform.position, target.position, walkSpeed * Time.fixedDeltaTime));
+            rb.MovePosition(Vector3.MoveTowards(transform.position, target.position, walkSpeed * Time.deltaTime));
 
             // Within targetRadius the walker snaps onto the target, runs the jump node if one is
             // set, then exits.
