@@ -472,7 +472,7 @@ public class TurnController : MonoBehaviour
                 }
 
                 StartCoroutine(ActionBlink(hero.heroGraphic));
-                DisplayText($"<color=#5085ff>{hero.HeroName} attacks {target.EnemyName} with his {equippedWeapon.ItemName}.</color>");
+                DisplayText($"<color={textColorHero}>{hero.HeroName} attacks {target.EnemyName} with his {equippedWeapon.ItemName}.</color>");
 
                 bool extraVulnDamage = false;
                 // The int Random.Range excludes damageMax. A weapon with damage 2 to 5 rolls 2, 3
@@ -492,7 +492,7 @@ public class TurnController : MonoBehaviour
                 {
                     DisplayText($"<color={textColorSuccess}>The {target.EnemyName} is vulnerable to {vuln.ToString()} and takes additional damage!</color>");
                 }
-                DisplayText($"<color=#5085ff>- {target.EnemyName} takes {damageDealt} points of damage!</color>");
+                DisplayText($"<color={textColorHero}>- {target.EnemyName} takes {damageDealt} points of damage!</color>");
 
                 if(CheckWeaponDegrade())
                 {
@@ -595,7 +595,7 @@ public class TurnController : MonoBehaviour
             {
                 StartCoroutine(ActionBlink(enemy.enemyRenderer));
 
-                DisplayText($"<color=#c70006>{enemy.EnemyName} {enemy.weaponAttackDescription} its {enemy.weaponName}.</color>");
+                DisplayText($"<color={textColorEnemy}>{enemy.EnemyName} {enemy.weaponAttackDescription} its {enemy.weaponName}.</color>");
                 yield return new WaitForSeconds(timeStep/2);
                 // The upper bound is exclusive, as with the hero's damage roll.
                 int damageDealt = Random.Range(enemy.damageMin, enemy.damageMax);
@@ -705,7 +705,7 @@ public class TurnController : MonoBehaviour
                 }
 
 
-                DisplayText($"<color=#c70006>- {hero.HeroName} takes {damageDealt} points of damage!</color>");
+                DisplayText($"<color={textColorEnemy}>- {hero.HeroName} takes {damageDealt} points of damage!</color>");
                 hero.Health -= damageDealt;
 
                 // At below 1 health, the first health potion in the personal inventory is used
@@ -758,10 +758,10 @@ public class TurnController : MonoBehaviour
         else
         {
             List<string> messages = new List<string>();
-            messages.Add(new GremlinHintLine("Just in time! I've used one of your potions to save you!", 3f).hint);
-            messages.Add(new GremlinHintLine("Consider yourself saved. And one potion lighter.", 3f).hint);
-            messages.Add(new GremlinHintLine("You're still alive. You're welcome. One potion gone!", 3f).hint);
-            messages.Add(new GremlinHintLine("Potion used! Maybe it's time to stock up on better gear...?", 3f).hint);
+            messages.Add("Just in time! I've used one of your potions to save you!");
+            messages.Add("Consider yourself saved. And one potion lighter.");
+            messages.Add("You're still alive. You're welcome. One potion gone!");
+            messages.Add("Potion used! Maybe it's time to stock up on better gear...?");
 
             string randomMessage = messages[Random.Range(0, messages.Count)];
             hints.Add(new GremlinHintLine(randomMessage, 3f));
@@ -786,9 +786,9 @@ public class TurnController : MonoBehaviour
         else
         {
             List<string> messages = new List<string>();
-            messages.Add(new GremlinHintLine("Another piece of your gear broke!", 3f).hint);
-            messages.Add(new GremlinHintLine("Look out! Broken gear alert!", 3f).hint);
-            messages.Add(new GremlinHintLine("Your gear broke again! Maybe you need stronger gear... you mean... METAL GEAR?!", 3f).hint);
+            messages.Add("Another piece of your gear broke!");
+            messages.Add("Look out! Broken gear alert!");
+            messages.Add("Your gear broke again! Maybe you need stronger gear... you mean... METAL GEAR?!");
 
             string randomMessage = messages[Random.Range(0, messages.Count)];
             hints.Add(new GremlinHintLine(randomMessage, 3f));
